@@ -27,6 +27,7 @@ namespace NewInsManager_On
 
             _waitScreen = new ScreenWait();
             _waitScreen.Show();
+            Application.DoEvents();
 
             Thread thread = new Thread(LoadDll);
             thread.Start();
