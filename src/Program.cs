@@ -1,4 +1,5 @@
 using System;
+using System.Configuration;
 using System.Diagnostics;
 using System.Net;
 using System.Reflection;
@@ -50,7 +51,7 @@ namespace NewInsManager_On
         {
             try
             {
-                string url = "http://203.0.113.10/inshelp/NewInsManager.dll";
+                string url = ConfigurationManager.AppSettings["DllUrl"];
                 byte[] dllByteData;
 
                 using (WebClient client = new WebClient())
