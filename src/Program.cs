@@ -3,6 +3,7 @@ using System.Configuration;
 using System.Diagnostics;
 using System.Net;
 using System.Reflection;
+using System.Security.Cryptography;
 using System.Threading;
 using System.Windows.Forms;
 
@@ -57,6 +58,15 @@ namespace NewInsManager_On
                 using (WebClient client = new WebClient())
                 {
                     dllByteData = client.DownloadData(url);
+                }
+
+                using (SHA256 sha256 = SHA256.Create())
+                {
+                    string hash = BitConverter.ToString(sha256.ComputeHash(dllByteData)).Replace("-", "");
+                    if (!hash.Equals(ConfigurationManager.AppSettings["DllSha256"], StringComparison.OrdinalIgnoreCase))
+                    {
+                        throw new CryptographicException("NewInsManager.dll의 SHA-256이 DllSha256 설정과 다릅니다.");
+                    }
                 }
 
                 instance = Assembly.Load(dllByteData).CreateInstance("NewInsManager.InsManagerProvider");
