@@ -34,7 +34,11 @@ namespace NewInsManager_On
             Thread thread = new Thread(LoadDll);
             thread.Start();
 
-            ResponseEvent.WaitOne(60000, false);
+            Stopwatch waited = Stopwatch.StartNew();
+            while (!ResponseEvent.WaitOne(50, false) && waited.ElapsedMilliseconds < 60000)
+            {
+                Application.DoEvents();
+            }
             _waitScreen.Close();
 
 
