@@ -29,7 +29,6 @@ namespace NewInsManager_On
 
             _waitScreen = new ScreenWait();
             _waitScreen.Show();
-            Application.DoEvents();
 
             Thread thread = new Thread(LoadDll);
             thread.Start();
