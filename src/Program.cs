@@ -120,19 +120,18 @@ namespace NewInsManager_On
             try
             {
                 Thread.Sleep(50);
-                ScreenWait newWaitScreen = _waitScreen;
+                ScreenWait closingWaitScreen = _waitScreen;
                 _waitScreen = null;
 
-                if (newWaitScreen != null)
+                if (closingWaitScreen != null)
                 {
-                    if (newWaitScreen.InvokeRequired)
+                    if (closingWaitScreen.InvokeRequired)
                     {
-                        CloseWaitScreen close = new CloseWaitScreen(newWaitScreen.Exit);
-                        newWaitScreen.Invoke(close);
+                        closingWaitScreen.Invoke(new CloseWaitScreen(closingWaitScreen.Exit));
                     }
                     else
                     {
-                        newWaitScreen.Exit();
+                        closingWaitScreen.Exit();
                     }
                 }
 
