@@ -1,4 +1,4 @@
-// Job 3: Program.ShowWaitScreen opens the wait screen on its own thread, Program.HideWaitScreen closes it.
+// Program.ShowWaitScreen opens the wait screen on its own thread, Program.HideWaitScreen closes it.
 using System.Threading;
 using System.Windows.Forms;
 
